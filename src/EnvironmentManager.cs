@@ -45,6 +45,7 @@ public class EnvironmentManager : MonoBehaviour
     void SetEnvironmentKit(EnvironmentKit environment)
     {
         currentEnvironment = environment;
+        GameManager.Instance.selectedEnvironmentId = System.Array.IndexOf(kits, environment);
         cameraControl.SetBackground(environment.background);
 		SpawnParticles(environment.weatherParticles);
         GameManager.Instance.interfaceReference.RefreshEnvironmentScreen(currentEnvironment);

@@ -1,0 +1,9 @@
+public enum PlatformType
+{
+    moving,
+    falling,
+    stick,
+    ice,
+    bounce,
+    regenerateHp
+}
