@@ -30,6 +30,7 @@ public class BlobBehaviour : MonoBehaviour
     {
         bonusManager.StopRocket();
         rBody.velocity = gesture.Direction.normalized * jumpPower;
+        CameraControl.PlaySound(3);
     }
 
     void OnTriggerEnter2D(Collider2D other)

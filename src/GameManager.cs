@@ -88,6 +88,7 @@ public class GameManager : MonoBehaviour
     public void AddMoney(int amount)
     {
         Coins += amount;
+        SaveGame();
     }
 
     /// <summary>
@@ -129,15 +130,17 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Pays the level's reward, moves on to the next level and opens a chest reached on the way.
+    /// Pays the level's reward, moves on to the next level (the last one is replayed) and opens a chest reached on the way.
     /// </summary>
     public void FinishLevel()
     {
-        AddMoney(BlockManager.Instance.levelManager.GetReward(CurrentLevel, lastCompleteLevel));
+        LevelManager levelManager = BlockManager.Instance.levelManager;
+        AddMoney(levelManager.GetReward(CurrentLevel, lastCompleteLevel));
         lastCompleteLevel = CurrentLevel;
-        CurrentLevel++;
-        SaveGame();
+        if (CurrentLevel + 1 < levelManager.Levels.Count)
+            CurrentLevel++;
         interfaceReference.RaiseGameEvent();
+        SaveGame();
     }
 
     public float GetTargetHeight()
@@ -150,8 +153,14 @@ public class GameManager : MonoBehaviour
         targetHeight = height + targetStep;
     }
 
+    /// <summary>
+    /// Once a run: a second call changes nothing.
+    /// </summary>
     public void GameOver()
     {
+        if (interfaceReference.gameOverScreen.activeSelf)
+            return;
+
         HighScore = Mathf.Max(HighScore, blob.transform.position.y);
         FindObjectOfType<BonusManager>().StopAll();
         GestureSystem.ClearGestureEventHandlers();
