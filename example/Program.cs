@@ -2,6 +2,7 @@
 // that every Start has run, then reads the player's, the physics' and the editor's actions from standard input,
 // one a line, echoing each:
 //   frames N | swipe X1 Y1 X2 Y2 | touch NAME [N] | click NAME [N] | send NAME MESSAGE [ARG] | state | restart | # comment
+// `send` passes on the editor's and the scene wiring's messages only, so no start can skip the shop.
 using System;
 using System.Globalization;
 using System.IO;
@@ -11,6 +12,7 @@ CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "blob-example-" + Environment.ProcessId);
 Launch();
 
+string[] sendable = { "OnDrawGizmos", "Randomize", "RandomizeIterated", "SpawnStuff", "SelectEnvironmentKit", "ClickTheActiveButton" };
 string line;
 while ((line = Console.ReadLine()) != null)
 {
@@ -32,6 +34,9 @@ while ((line = Console.ReadLine()) != null)
             break;
         case "click" when Player.Find(words[1], index) is GameObject button:
             Player.Click(button);
+            break;
+        case "send" when Array.IndexOf(sendable, words[2]) < 0:
+            Console.WriteLine(words[2] + " is not the editor's or the scene wiring's: not sent");
             break;
         case "send" when Player.Find(words[1]) is GameObject receiver:
             receiver.SendMessage(words[2], words.Length < 4 ? null : int.TryParse(words[3], out int arg) ? arg : words[3]);

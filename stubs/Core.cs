@@ -23,7 +23,6 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, true, null, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null, default);
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
             Clone(original, parent, instantiateInWorldSpace, null, default);
@@ -168,8 +167,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SendMessage(string methodName, object value = null) =>
             Engine.Send(this, methodName, value == null ? Array.Empty<object>() : new[] { value });
     }
@@ -180,8 +177,8 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
-        public override string name { get => owner.name; set => owner.name = value; }
-        public string tag { get => owner.tag; set => owner.tag = value; }
+        public override string name => owner.name;
+        public string tag => owner.tag;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T[] GetComponents<T>() => owner.GetComponents<T>();

@@ -29,7 +29,7 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour
     {
-        public Events.UnityEvent onClick { get; set; } = new Events.UnityEvent();
+        public Events.UnityEvent onClick { get; } = new Events.UnityEvent();
     }
 }
 
