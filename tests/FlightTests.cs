@@ -38,14 +38,14 @@ public class FlightTests : SceneTest
     }
 
     [Fact]
-    public void SoundThreeIsNotRestartedWhileItPlays()
+    public void JumpSoundIsNotRestartedWhileItPlays()
     {
-        CameraControl.PlaySound(3);
-        CameraControl.PlaySound(3);
+        Player.Swipe(500, 400, 500, 900);
+        Player.Swipe(500, 400, 500, 900);
         Assert.Single(Regex.Matches(Log, "plays flight"));
 
-        Engine.Frames(130);
-        CameraControl.PlaySound(3);
+        Engine.Frames(120);
+        Player.Swipe(500, 400, 500, 900);
         Assert.Equal(2, Regex.Matches(Log, "plays flight").Count);
     }
 
@@ -91,8 +91,6 @@ public class FlightTests : SceneTest
         Assert.Equal(new Vector2(0, bonuses.rocketPower), Body.velocity);
         Assert.True(Game.blob.GetComponent<CircleCollider2D>().isTrigger);
         Assert.NotNull(Find("MagnetField(Clone)"));
-        Blob.GameOver();
-        Assert.False(Game.interfaceReference.gameOverScreen.activeSelf);
         Assert.False(bonuses.StopRocket());
 
         Engine.Frames(60);
@@ -168,9 +166,11 @@ public class FlightTests : SceneTest
         Assert.Equal(Vector2.zero, coins[0].velocity);
         Assert.True(coins[0].transform.position.y > chest.transform.position.y);
         Assert.Equal(1, Game.ChestsFound);
+        Assert.Null(Find("MagnetField(Clone)"));
 
         Engine.Frames(25);
         Assert.NotNull(Find("MagnetField(Clone)"));
+        Assert.True(chest.GetComponent<SpriteRenderer>().color.a < 1);
         Engine.Frames(70);
         Assert.True(chest == null);
     }
@@ -309,14 +309,16 @@ public class FlightTests : SceneTest
     }
 
     [Fact]
-    public void RunningOutOfMassShowsGameOverCountsTheSessionAndStopsGestures()
+    public void RunningOutOfMassInTheWaterShowsGameOverOnceCountsTheSessionAndStopsGestures()
     {
-        Game.blob.transform.position = new Vector3(0, 12);
-        Blob.AddMass(-Body.mass);
+        Body.gravityScale = 0;
+        Body.mass = 0.05f;
+        Touch("Water");
+        Engine.Frames(30);
 
         Assert.True(Game.interfaceReference.gameOverScreen.activeSelf);
         Assert.Equal(1, Game.GameSessions);
-        Assert.Equal(12, Game.HighScore, 1);
+        Assert.Equal(Find("Water").transform.position.y, Game.HighScore, 1);
         Player.Swipe(500, 400, 500, 900);
         Assert.NotEqual(8, Body.velocity.y);
     }

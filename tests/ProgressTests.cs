@@ -24,7 +24,7 @@ public class ProgressTests : SceneTest
         Assert.Equal("Sky sky", Find("Background").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("Sky", Find("EnvironmentName").GetComponent<Text>().text);
 
-        Game.SaveGame();
+        Touch("Finish");
         Launch();
         Assert.Equal("Sky", EnvironmentManager.currentEnvironment.kitName);
         Assert.Equal(6, Count("SkyPlatform(Clone)"));
@@ -52,11 +52,17 @@ public class ProgressTests : SceneTest
     }
 
     [Fact]
-    public void ReplayedLevelPaysNothingAndTheRegistryListsEachAdaptiveBlockOnce()
+    public void LastLevelIsReplayedForNothingAndTheRegistryListsEachAdaptiveBlockOnce()
     {
+        Touch("Finish");
+        Launch();
+        Touch("Finish");
+        Launch();
+        Touch("Finish");
+        Assert.Equal(1500, Game.Coins);
+        Assert.Equal(1, Game.CurrentLevel);
+
         LevelManager levels = BlockManager.Instance.levelManager;
-        Assert.Equal(1000, levels.GetReward(1, 0));
-        Assert.Equal(0, levels.GetReward(1, 1));
 
         Assert.Equal(1, levels.AddBlockInList(levels.AllBlocks[1]));
         Assert.Equal(-1, levels.GetBlockIndex(new GameObject("plain")));
@@ -68,30 +74,33 @@ public class ProgressTests : SceneTest
     }
 
     [Fact]
-    public void RestartKeepsCoinsSkinsAndLevel()
+    public void RestartKeepsCoinsSkinsLevelAndChests()
     {
-        Game.AddMoney(700);
+        Touch("Chest");
         Touch("Finish");
+        Launch();
+        Assert.Equal(1, Game.ChestsFound);
+        Assert.Equal(1, Game.CurrentLevel);
+        Assert.Equal(10, Find("PlatformsBlock(Clone)").transform.localPosition.y);
+
         BlobManager.Instance.MakeAvilable(5, true);
         BlobManager.Instance.ActivateBlob(5);
-        Game.SaveGame();
+        Engine.Frames(2);
+        Touch("Coin");
         Launch();
-
-        Assert.Equal(1200, Game.Coins);
-        Assert.Equal(1, Game.CurrentLevel);
+        Assert.Equal(503, Game.Coins);
         Assert.True(BlobManager.Instance.Blobs[5].GetComponent<BlobValues>().isAvilable);
         Assert.Equal("Blob 5(Clone)", Game.blob.name);
-        Assert.Equal(10, Find("PlatformsBlock(Clone)").transform.localPosition.y);
     }
 
     /// <summary>
-    /// Names another version of the game's assembly, as an older build of the game would have.
+    /// Names an assembly of another name and version, as an older build of the game would have.
     /// </summary>
     class OtherVersion : SerializationBinder
     {
         public override void BindToName(Type type, out string assemblyName, out string typeName)
         {
-            assemblyName = type == typeof(GameData) ? "Assembly-CSharp, Version=9.9.9.9, Culture=neutral, PublicKeyToken=null" : null;
+            assemblyName = type == typeof(GameData) ? "Assembly-CSharp-Old, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null" : null;
             typeName = null;
         }
 
