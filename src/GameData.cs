@@ -94,11 +94,14 @@ public class GameData{
         CHEST3 = GameManager.Instance.CHEST3;
         GAME20 = GameManager.Instance.GAME20;
         SHARE = GameManager.Instance.SHARE;
+        TWITTER = GameManager.Instance.TWITTER;
+        YOUTUBE = GameManager.Instance.YOUTUBE;
+        FACEBOOK = GameManager.Instance.FACEBOOK;
         GameSessions = GameManager.Instance.GameSessions;
         DailyAdWatched = GameManager.Instance.isDailyAdWatched();
-        // These are TimeSpan components, not totals: Hours is 0–23, Minutes and Seconds are 0–59.
-        // A play time of 90 seconds saves as 0, 1, 30.
-        totalPlayTimeHours = GameManager.Instance.totalPlayTime.Hours;
+        // Hours are the whole hours in total; Minutes and Seconds are 0–59.
+        // A play time of 90 seconds saves as 0, 1, 30, and one of 25 hours as 25, 0, 0.
+        totalPlayTimeHours = (int)GameManager.Instance.totalPlayTime.TotalHours;
         totalPlayTimeMinutes = GameManager.Instance.totalPlayTime.Minutes;
         totalPlayTimeSeconds = GameManager.Instance.totalPlayTime.Seconds;
         CurrentLevel = GameManager.Instance.CurrentLevel;

@@ -49,6 +49,9 @@ public class GameManager : MonoBehaviour
     public bool METERS4;
     public bool GAME20;
     public bool SHARE;
+    public bool TWITTER;
+    public bool YOUTUBE;
+    public bool FACEBOOK;
     public int GameSessions;
     public int CurrentLevel;
     public int lastCompleteLevel;
@@ -230,6 +233,9 @@ public class GameManager : MonoBehaviour
         METERS4 = data.METERS4;
         GAME20 = data.GAME20;
         SHARE = data.SHARE;
+        TWITTER = data.TWITTER;
+        YOUTUBE = data.YOUTUBE;
+        FACEBOOK = data.FACEBOOK;
         GameSessions = data.GameSessions;
         CurrentLevel = data.CurrentLevel;
         lastCompleteLevel = data.lastCompleteLevel;

@@ -115,7 +115,8 @@ public class ProgressTests : SceneTest
         {
             Coins = 777, OpenedSkins = new bool[36], AdsSkinsWatched = new int[36], CurrentLevel = 1,
             lastChestYear = 2025, lastChestMonth = 5, lastChestDay = 4, lastLoginMonth = yesterday.Month,
-            lastLoginDay = yesterday.Day, DailyAdWatched = true, totalPlayTimeHours = 2
+            lastLoginDay = yesterday.Day, DailyAdWatched = true, totalPlayTimeHours = 30,
+            TWITTER = true, YOUTUBE = true, FACEBOOK = true
         };
         using (FileStream file = File.Create(Path.Combine(Application.persistentDataPath, "gamedata.dat")))
             new BinaryFormatter { Binder = new OtherVersion() }.Serialize(file, data);
@@ -124,7 +125,12 @@ public class ProgressTests : SceneTest
         Assert.Equal(777, Game.Coins);
         Assert.Equal(1, Game.CurrentLevel);
         Assert.Equal(new DateTime(2025, 5, 4), Game.lastChestOpenTime);
-        Assert.True(Game.totalPlayTime > TimeSpan.FromHours(2));
+        Assert.True(Game.totalPlayTime > TimeSpan.FromHours(30));
         Assert.False(Game.isDailyAdWatched());
+
+        Touch("Finish");
+        Launch();
+        Assert.True(Game.TWITTER && Game.YOUTUBE && Game.FACEBOOK);
+        Assert.True(Game.totalPlayTime > TimeSpan.FromHours(30));
     }
 }
