@@ -58,12 +58,13 @@ public class AdManager : MonoBehaviour {
     public void RequestInterstitial () {
         string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
-        // A loaded interstitial that was never shown is replaced without being destroyed.
-        if (interstitial != null && !interstitial.IsLoaded()) {
+        // An earlier interstitial is destroyed before it is replaced, shown or not.
+        if (interstitial != null) {
             interstitial.Destroy();
         }
         interstitial = new InterstitialAd(adUnitId);
-        // The interstitial load handler also fires the rewarded video loading callbacks.
+        // The interstitial load handler fires the rewarded video loading callbacks only once the
+        // rewarded video is loaded.
         interstitial.OnAdLoaded += HandleRewardBasedVideoLoaded;
         AdRequest request = new AdRequest.Builder ().Build ();
         interstitial.LoadAd(request);
@@ -144,7 +145,7 @@ public class AdManager : MonoBehaviour {
     #region RewardBasedVideo callback handlers
 
     public void HandleRewardBasedVideoLoaded (object sender, EventArgs args) {
-        if (this.loadingEvent != null) {
+        if (this.loadingEvent != null && this.rewardBasedVideo.IsLoaded ()) {
             // Loading callbacks are never removed here after they fire; callers drop them through
             // DetachLoadingEvent.
             this.loadingEvent ();

@@ -18,6 +18,7 @@ public class JointVisualizer : MonoBehaviour
     private void Start()
     {
         Joints = new Vector2[SizeX, SizeY];
+        if (Meshes != null) foreach (Mesh mesh in Meshes) DestroyImmediate(mesh);
         Meshes = new Mesh[SizeX, SizeY];
 
         // Joint (x, y) starts at local point (x, y), a unit-spaced grid. A size of zero on either
@@ -35,6 +36,7 @@ public class JointVisualizer : MonoBehaviour
     void OnEnable()
     {
         Joints = new Vector2[SizeX, SizeY];
+        if (Meshes != null) foreach (Mesh mesh in Meshes) DestroyImmediate(mesh);
         Meshes = new Mesh[SizeX, SizeY];
 
         for (int x = 0; x < Joints.GetLength(0); x++)

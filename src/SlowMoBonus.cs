@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class SlowMoBonus : MonoBehaviour {
-    public int SlowMoFactor { get; private set; }
+    public int SlowMoFactor { get; private set; } = 4;
     
     public void Bonus(BlobBehaviour blob)
     {
@@ -20,9 +20,7 @@ public class SlowMoBonus : MonoBehaviour {
         {
             Time.timeScale -= Time.deltaTime;
             Time.fixedDeltaTime = Time.timeScale * 0.02f;
-            // SlowMoFactor is an int, so 1 / SlowMoFactor is integer division and is 0 for any
-            // factor above 1.
-            if (Time.timeScale < 1 / SlowMoFactor)
+            if (Time.timeScale < 1f / SlowMoFactor)
                 break;
 
             yield return new WaitForEndOfFrame();

@@ -12,6 +12,7 @@ public class Teleport : MonoBehaviour {
         // Arrowhead lines leave the tip at ±120° and are half the arrow's length.
         Gizmos.DrawRay(transform.position + transform.right, Quaternion.Euler(0, 0, 120) * transform.right/2);
         Gizmos.DrawRay(transform.position + transform.right, Quaternion.Euler(0, 0, -120) * transform.right/2);
+        if (reciever == null) { return; }
         Gizmos.color = Color.red;
         Gizmos.DrawRay(reciever.position, reciever.right);
         Gizmos.DrawRay(reciever.position + reciever.right, Quaternion.Euler(0, 0, 120) * reciever.right / 2);

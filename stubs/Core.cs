@@ -37,6 +37,11 @@ namespace UnityEngine
             if (obj is not null) Engine.destroys.Add((obj, Time.time + t));
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj is not null) Engine.DestroyNow(obj);
+        }
+
         public static T FindObjectOfType<T>() where T : Object =>
             Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c is not null);
 
@@ -414,7 +419,7 @@ namespace UnityEngine
             method.Invoke(method.IsStatic ? null : b, BindingFlags.DoNotWrapExceptions, null, values, null);
         }
 
-        static void DestroyNow(Object target)
+        internal static void DestroyNow(Object target)
         {
             if (target.destroyed) return;
             if (target is GameObject go)
