@@ -80,7 +80,7 @@ public class GameManager : MonoBehaviour
         environmentManager.GetSceneStuff();
         environmentManager.SelectEnvironmentKit(selectedEnvironmentId);
         BlockManager.Instance.SpawnLevel(CurrentLevel);
-        KillZone.SpawnSpawn();
+        KillZone.SpawnSafePlatform();
     }
 
     void Update()

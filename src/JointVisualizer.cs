@@ -111,9 +111,9 @@ public class JointVisualizer : MonoBehaviour
                         if (y < Joints.GetLength(1) - 1)
                         {
                             // Grey ramp across columns: for a width of 5, column 2 gives 0.4.
-                            float boo = (float)x / (float)Joints.GetLength(0);
+                            float grey = (float)x / Joints.GetLength(0);
 
-                            Gizmos.color = new Color(boo,boo,boo);
+                            Gizmos.color = new Color(grey,grey,grey);
                             Vector3[] vertices = new Vector3[4];
                             // Vertex order is (x,y), (x+1,y), (x,y+1), (x+1,y+1). Triangles must
                             // index 0–3 and have a length that is a multiple of 3.

@@ -4,7 +4,7 @@ public class KillZone : MonoBehaviour
 {
     public static GameObject SafePlatform;
     /// <summary>
-    /// Static and shared: SpawnSpawn uses the position of whichever KillZone ran Start last.
+    /// Static and shared: SpawnSafePlatform uses the position of whichever KillZone ran Start last.
     /// </summary>
     static new Transform transform;
 
@@ -12,7 +12,7 @@ public class KillZone : MonoBehaviour
         transform=gameObject.transform;
     }
 
-    public static void SpawnSpawn(){
+    public static void SpawnSafePlatform(){
         // The platform appears 3.92 units below that zone and is destroyed after 5 seconds.
         Destroy(Instantiate( SafePlatform, (Vector2)transform.position + new Vector2(0,-3.92f),Quaternion.identity),5);
     }

@@ -40,15 +40,13 @@ public class Teleport : MonoBehaviour {
         blobchik.SetPositionAndRotation(reciever.position,blobchik.rotation);
 
         // Requires a Rigidbody2D on the entering object.
-        float a = blobchik.GetComponent<Rigidbody2D>().velocity.magnitude;
+        float speed = blobchik.GetComponent<Rigidbody2D>().velocity.magnitude;
 
         Vector2 dir = reciever.right;
 
         // Only speed carries over, and the direction becomes the receiver's right. A velocity of
         // (3, 4) leaves at 5 units along reciever.right.
-        Vector2 res = dir * a;
-
-        blobchik.GetComponent<Rigidbody2D>().velocity = res;
+        blobchik.GetComponent<Rigidbody2D>().velocity = dir * speed;
     }
 
 }
