@@ -74,7 +74,7 @@ public class Chest : MonoBehaviour, IBonusObject
 
             // Fire emission falls linearly with the coins already spawned. At coin 25 of 50 it is
             // at half the original rate.
-            fire.emissionRate = OriginalParticlesAmount - ((float)i / (float)CoinAmount * OriginalParticlesAmount);
+            fire.emissionRate = OriginalParticlesAmount - (i / CoinAmount * OriginalParticlesAmount);
             for (int j = 0; j < AmountOfFramesDelayBetweenInstantiates; j++)
                 yield return new WaitForEndOfFrame();
         }

@@ -264,7 +264,7 @@ public class CustomPlatform : MonoBehaviour
             Gizmos.color = Color.green;
             // originalPosition is (0,0) until SetPlatformBehaviour runs, so in the editor the path
             // is drawn from the current position instead.
-            if (originalPosition == new Vector2(0,0))
+            if (originalPosition == Vector2.zero)
             {
                 Gizmos.DrawLine(transform.position, (Vector2)transform.position + positionOffset);
                 Gizmos.DrawLine(transform.position, (Vector2)transform.position - positionOffset);

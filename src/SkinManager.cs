@@ -155,7 +155,7 @@ public class SkinManager : MonoBehaviour
         for (int i = 0; i < CoinBar.Length; i++)
         {
             if(i<bValues.CoinMultiplier)
-                CoinBar[i].color = new Color(1, 1, 1, 1);
+                CoinBar[i].color = Color.white;
             else
                 CoinBar[i].color = new Color(0.5f, 0.5f, 0.5f, 1);    
         }
@@ -178,7 +178,7 @@ public class SkinManager : MonoBehaviour
                 multiplier = 5;
 
             if (i < multiplier)
-                FuelBar[i].color = new Color(1, 1, 1, 1);
+                FuelBar[i].color = Color.white;
             else
                 FuelBar[i].color = new Color(0.5f, 0.5f, 0.5f, 1);
         }
